@@ -34,6 +34,17 @@ namespace UnityEngine
             if (o != null) Player.toDestroy.Add(o);
         }
 
+        /// <summary>Every component of that type on an active object in the scene.</summary>
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            List<Object> found = new List<Object>();
+            foreach (GameObject g in GameObject.all)
+            {
+                if (g.active && g.InScene) found.AddRange(g.components.FindAll(c => type.IsInstanceOfType(c)));
+            }
+            return found.ToArray();
+        }
+
         public static bool operator ==(Object a, Object b)
         {
             bool aNull = (object)a == null || a.destroyed, bNull = (object)b == null || b.destroyed;
