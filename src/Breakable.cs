@@ -63,10 +63,10 @@ public class Breakable : MonoBehaviour {
 		
 		
 		if(breakTextPrefab!=null) {
-			// Points are multiplied by the combo before it grows, so at combo 0 the break scores 0
-			// and only the name shows.
-			points*=Combo.GetCombo();
+			// The combo grows before the points are multiplied by it, as for a zombie's killing
+			// cut, so a break at combo 0 scores its points once.
 			Combo.AddCombo(1);
+			points*=Combo.GetCombo();
 			Score.AddScore(points);
 			
 			string msg = string.Empty;

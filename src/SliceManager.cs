@@ -248,9 +248,8 @@ public class SliceManager : MonoBehaviour {
             inputVelocity += (Input.mousePosition - lastInputPosition) *deltaTime;
 
             // The swipe sound fires when this frame's movement squared exceeds 500 times the
-            // smoothed velocity squared, which catches sudden starts or jerks. soundCooldown is
-            // set here but is not checked first.
-            if (difVelocity.sqrMagnitude > inputVelocity.sqrMagnitude * 500) {
+            // smoothed velocity squared, which catches sudden starts or jerks.
+            if (soundCooldown <= 0 && difVelocity.sqrMagnitude > inputVelocity.sqrMagnitude * 500) {
                 Sound.PlaySound(SoundType.Swipe, 0.3f);
                 soundCooldown = 0.1f + Random.value * 0.1f;
             }

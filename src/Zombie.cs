@@ -271,10 +271,10 @@ public class Zombie : MonoBehaviour
 						zombieAnimation.CrossFade("WalkAttack", 0.4f);
 					}
 					else if (!leftLeg.IsCut()) {
-						zombieAnimation.CrossFade("HopLeftAttack", 0.4f);
+						zombieAnimation.CrossFade("HopRightAttack", 0.4f);
 					}
 					else if (!rightLeg.IsCut()) {
-						zombieAnimation.CrossFade("HopRightAttack", 0.4f);
+						zombieAnimation.CrossFade("HopLeftAttack", 0.4f);
 					}
 					else {
 						zombieAnimation.CrossFade("CrawlAttack", 0.4f);
