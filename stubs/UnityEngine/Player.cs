@@ -60,10 +60,9 @@ namespace UnityEngine
         private static void Remove(Object o)
         {
             o.destroyed = true;
-            Component c = o as Component;
-            if (c != null) c.gameObject.components.Remove(c);
+            if (o is Component) ((Component)o).gameObject.components.Remove((Component)o);
             GameObject g = o as GameObject;
-            if (g == null) return;
+            if ((object)g == null) return;
             GameObject.all.Remove(g);
             foreach (Component k in g.components) k.destroyed = true;
             foreach (Transform child in g.transform.children.ToArray()) Remove(child.gameObject);

@@ -91,8 +91,6 @@ namespace UnityEngine
 
         public void LookAt(Transform target) { LookAt(target.position); }
 
-        public Vector3 TransformPoint(Vector3 p) { return ToV(N.Vector3.Transform(ToN(p), WorldMatrix)); }
-
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             N.Matrix4x4 inverse;
