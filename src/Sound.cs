@@ -70,9 +70,9 @@ public class Sound : MonoBehaviour
 
     public void Setup() 
     {
-        // AudioSources are added only when the object has none yet. If one already exists, the
-        // three source fields stay null and later playback would fail.
-        if (setuped == false && GetComponent(typeof(AudioSource)) == null)
+        // The three AudioSources are added on the first Setup, beside any the object already
+        // carries.
+        if (setuped == false)
         {
             unitSounds = gameObject.AddComponent(typeof(AudioSource)) as AudioSource;
             unitSounds.rolloffMode = AudioRolloffMode.Linear;

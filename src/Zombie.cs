@@ -127,10 +127,10 @@ public class Zombie : MonoBehaviour
 			if (part == leftLeg) {
 				if (!rightLeg.IsCut()) {
 					if (attacking) {
-						zombieAnimation.CrossFade("HopLeftAttack", 0.2f);
+						zombieAnimation.CrossFade("HopRightAttack", 0.2f);
 					}
 					else {
-						zombieAnimation.CrossFade("HopLeft", 0.2f);
+						zombieAnimation.CrossFade("HopRight", 0.2f);
 					}
 				}
 				else {
@@ -147,10 +147,10 @@ public class Zombie : MonoBehaviour
 			else if (part == rightLeg) {
 				if (!leftLeg.IsCut()) {
 					if (attacking) {
-						zombieAnimation.CrossFade("HopRightAttack", 0.2f);
+						zombieAnimation.CrossFade("HopLeftAttack", 0.2f);
 					}
 					else {
-						zombieAnimation.CrossFade("HopRight", 0.2f);
+						zombieAnimation.CrossFade("HopLeft", 0.2f);
 					}
 				}
 				else {
@@ -169,8 +169,8 @@ public class Zombie : MonoBehaviour
 
 	protected void ShowScore()
 	{
-		// Points are multiplied in place, so a second call would multiply again.
-		points *= Combo.GetCombo();
+		// A local keeps the zombie's own points unmultiplied for its next death after a restart.
+		int points = this.points * Combo.GetCombo();
 		Score.AddScore(points);
 
 		Vector3 pos = transform.position;
@@ -271,10 +271,10 @@ public class Zombie : MonoBehaviour
 						zombieAnimation.CrossFade("WalkAttack", 0.4f);
 					}
 					else if (!leftLeg.IsCut()) {
-						zombieAnimation.CrossFade("HopRightAttack", 0.4f);
+						zombieAnimation.CrossFade("HopLeftAttack", 0.4f);
 					}
 					else if (!rightLeg.IsCut()) {
-						zombieAnimation.CrossFade("HopLeftAttack", 0.4f);
+						zombieAnimation.CrossFade("HopRightAttack", 0.4f);
 					}
 					else {
 						zombieAnimation.CrossFade("CrawlAttack", 0.4f);

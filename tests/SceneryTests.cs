@@ -93,6 +93,16 @@ public class SceneryTests
         Sound.ClearStageMusic();
         Assert.False(music.isPlaying);
         Assert.Null(music.clip);
+
+        // A sound object that already carries an audio source adds its own three and plays.
+        GameObject carrier = new GameObject("sound with a source");
+        carrier.AddComponent<AudioSource>();
+        Sound second = carrier.AddComponent<Sound>();
+        second.effectCut1 = second.effectCut2 = level.sound.effectCut1;
+        Fresh.Run(Fresh.Frame);
+        Sound.PlaySound(SoundType.Cut, 1);
+        Assert.Equal(4, carrier.GetComponentsInChildren<AudioSource>(true).Length);
+        Assert.Contains(carrier.GetComponentsInChildren<AudioSource>(true), s => s.played.Count == 1);
     }
 
     [Fact]

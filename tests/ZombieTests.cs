@@ -66,10 +66,10 @@ public class ZombieTests
         Assert.NotNull(gore.rigidbody);
         Assert.Equal(LayerMask.NameToLayer("Ground"), gore.gameObject.layer);
         Assert.Equal(1, Combo.GetCombo());
-        Assert.Equal("HopLeft", Animation(fred));
+        Assert.Equal("HopRight", Animation(fred));
 
-        Assert.True(Fresh.RunUntil(() => Animation(fred) != "HopLeft", 15));
-        Assert.Equal("HopLeftAttack", Animation(fred));
+        Assert.True(Fresh.RunUntil(() => Animation(fred) != "HopRight", 15));
+        Assert.Equal("HopRightAttack", Animation(fred));
         fred.rightLeg.Cut(fred.rightLeg.transform.position);
         Assert.Equal("CrawlAttack", Animation(fred));
         Assert.True(fred.isCrawling);
@@ -94,6 +94,12 @@ public class ZombieTests
         Assert.Equal(1, Fresh.Count(level, "effectDismember"));
         Fresh.Run(3);
         Assert.Equal("000250", level.score.GetComponent<TextMesh>().text);
+
+        // Restarted and killed again, it scores its own 50 points times the combo then.
+        fred.Restart();
+        Combo.AddCombo(1);
+        fred.Death();
+        Assert.Equal(new[] { "FRED", (50 * Combo.GetCombo()).ToString() }, Fresh.Shown());
 
         // Breaking the torso breaks its dependants and kills.
         level.cupboard.Collapse();
