@@ -138,7 +138,6 @@ public class CameraRail : MonoBehaviour {
 	protected float GetDistToZombie(ref bool isCrawling) {
 		// With no zombies 1000 comes back, which reads as far away.
 		float lowest = 1000;
-		int lowestJ = 0;
 		for(int i=0; i<zombies.Count; i++) {
 			float x = zombies[i].x - (this.x + xI);
 			float z = zombies[i].z - (this.z + zI);
@@ -146,7 +145,6 @@ public class CameraRail : MonoBehaviour {
 			float dist = Mathf.Sqrt(x*x + z*z);
 			if(dist < lowest) {
 				lowest = dist;
-				lowestJ = i;
 				isCrawling = zombies[i].isCrawling;
 			}
 		}
@@ -277,7 +275,7 @@ public class CameraRail : MonoBehaviour {
 				}
 			} else {
 				turnSpeed = Mathf.Clamp(turnSpeed - dt * 2, 0.1f, 6);
-				facingAngle = Math.GetAngle(-dx,dz) * 180 / 3.1415926535f - 90;
+				facingAngle = Math.GetAngle(-dx,dz) * 180 / Mathf.PI - 90;
 			}
 			
 			// Camera height is fixed at 2; only x and z follow the rail.
