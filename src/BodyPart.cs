@@ -60,7 +60,7 @@ public class BodyPart : MonoBehaviour {
 			for(int j=0; j<numParts; j++) {
 				StrikeLine bl = Instantiate(bloodLinePrefab) as StrikeLine;
 				bl.transform.position = point;
-				bl.SetRotation(angle + (360/numParts)*j);;
+				bl.SetRotation(angle + (360/numParts)*j);
 			}
 		}
 	}

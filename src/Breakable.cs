@@ -169,7 +169,7 @@ public class Breakable : MonoBehaviour {
 					Rigidbody rb = child.gameObject.AddComponent(typeof(Rigidbody)) as Rigidbody;
 					// The explosion origin sits one unit below the camera, so pieces fly away from
 					// the player.
-					rb.AddExplosionForce(force, CameraRail.GetPosition() - Vector3.up*1, 15.0f);
+					rb.AddExplosionForce(force, CameraRail.GetPosition() - Vector3.up, 15.0f);
 					
 				}
 				
