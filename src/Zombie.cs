@@ -39,9 +39,9 @@ public class Zombie : MonoBehaviour
 
 	private void Start()
 	{
-		int mask = LayerMask.NameToLayer ("Ground");
+		int layer = LayerMask.NameToLayer ("Ground");
 		// NameToLayer returns a layer index; shift it into a bit mask for the raycast.
-		groundLayer = 1 << mask;
+		groundLayer = 1 << layer;
 		y = transform.position.y;
 		Ray ray = new Ray(transform.position, Vector3.down);
 		// Only ground within 11 units below the start point is found; otherwise the inspector
